@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// This is a mutable struct. GetEnumerator returns a copy, so advancing the copy leaves the

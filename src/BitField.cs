@@ -526,3 +526,20 @@ public struct BitField32: IBitField<BitField32>, IEquatable<BitField32>
     public static readonly BitField32 Empty = new BitField32();
     public static readonly BitField32 Full = new BitField32(uint.MaxValue);
 }
+/// <summary>
+/// 64 bits in one ulong, with indices from 0 to 63.
+/// </summary>
+public struct BitField64: IBitField<BitField64>
+{
+    public ulong Bits;
+
+    public BitField64(ulong bits)
+    {
+        Bits = bits;
+    }
+
+    public BitField64(bool value)
+    {
+        Bits = value ? ulong.MaxValue : 0;
+    }
+}

@@ -1,4 +1,4 @@
-using Rock.Unsafe;
+using System.Collections.Generic;
 
 /// <summary>
 /// Cache for splitting strings. Keeps a record of the source string and the split result (parts).

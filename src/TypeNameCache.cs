@@ -1,6 +1,5 @@
 using System;
 
-using Rock.Unsafe;
 
 using Object = UnityEngine.Object;
 

@@ -2,13 +2,8 @@ using System;
 using System.Buffers.Binary;
 using System.Numerics;
 using System.Runtime.CompilerServices;
-using Unity.Collections;
 using Unity.Collections.LowLevel.Unsafe;
 using UnityEngine;
-using UnityEngine.Jobs;
-using UnityEngine.Pool;
-using UnityEngine.Rtti;
-using UnityEngine.Scripting;
 
 public static class Utils
 {

@@ -87,5 +87,13 @@ namespace Rock.Runtime
 			}
 			return item.Delegate;
 		}
+		/// <summary>
+		/// get the delegate for the function in slot methodOffset of the vtable that instance points to
+		/// </summary>
+		public TDelegate GetDelegate(IntPtr instance, int methodOffset)
+		{
+			IntPtr vtable = Marshal.ReadIntPtr(instance);
+			return GetDelegate(Marshal.ReadIntPtr(vtable, methodOffset * IntPtr.Size));
+		}
 	}
 }

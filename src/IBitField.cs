@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the fixed-size bit field structs; T is the implementing type.
+/// </summary>
+public interface IBitField<T>
+{
+}

@@ -1,0 +1,5 @@
+public interface IPair<TKey, TValue>
+{
+    TKey Key { get; }
+    TValue Value { get; }
+}
