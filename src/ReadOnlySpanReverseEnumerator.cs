@@ -9,6 +9,8 @@ public ref struct ReadOnlySpanReverseEnumerator<T>
 	private readonly ReadOnlySpan<T> m_span;
 	private int m_index;
 
+	public T Current => m_span[m_index];
+
 	internal ReadOnlySpanReverseEnumerator(ReadOnlySpan<T> span)
 	{
 		m_span = span;

@@ -38,6 +38,14 @@ public ref struct WeightedVariations
         m_count++;
     }
 
-    public int Remove(float normalizedRandomValue) =>
-        WeightedVariation.Remove(ref m_variations, ref m_totalWeight, normalizedRandomValue);
+    /// <summary>
+    /// Draws from the Count entries added; the freed slot is refilled by the next Add.
+    /// </summary>
+    public int Remove(float normalizedRandomValue)
+    {
+        var variations = m_variations.Slice(0, m_count);
+        var index = WeightedVariation.Remove(ref variations, ref m_totalWeight, normalizedRandomValue);
+        m_count = variations.Length;
+        return index;
+    }
 }
