@@ -1,0 +1,71 @@
+using System.Linq;
+using Xunit;
+
+namespace Rock.Tests
+{
+    public class GraphTests
+    {
+        private static int[] Outputs(OrientedGraph graph, int node)
+            => Enumerable.Range(0, graph[node].OutputCount).Select(i => graph[node].GetOutput(i).Index).ToArray();
+
+        private static int[] Inputs(OrientedGraph graph, int node)
+            => Enumerable.Range(0, graph[node].InputCount).Select(i => graph[node].GetInput(i).Index).ToArray();
+
+        [Fact]
+        public void OrientedGraph_EditsNodesAndEdges()
+        {
+            var graph = new OrientedGraph();
+            graph.AddNode(1, 2);
+            graph.AddNode(2);
+            graph.AddNode();
+            Assert.Equal(new[] { 0, 1 }, Inputs(graph, 2));
+            Assert.True(graph.Validate());
+
+            Assert.Equal(2, graph.AddEdge(0, 0));
+            Assert.Equal(new[] { 1, 2, 0 }, Outputs(graph, 0));
+            Assert.Equal(1, graph.GetInputIndex(3, out var target));
+            Assert.Equal(2, target);
+            Assert.Equal(0, graph.GetOutputIndex(3, out var source));
+            Assert.Equal(1, source);
+            Assert.True(graph.Validate());
+
+            graph.SwapEdgeTargets(0, 3);
+            Assert.Equal(new[] { 2, 2, 0 }, Outputs(graph, 0));
+            Assert.Equal(new[] { 1 }, Outputs(graph, 1));
+            Assert.Equal(new[] { 1 }, Inputs(graph, 1));
+            Assert.True(graph.Validate());
+
+            graph.RemoveEdge(2);
+            Assert.Equal(new[] { 2, 2 }, Outputs(graph, 0));
+            Assert.Equal(0, graph[0].InputCount);
+            Assert.True(graph.Validate());
+
+            graph.RemoveNode(1);
+            Assert.Equal((2, 2), (graph.NodeCount, graph.EdgeCount));
+            Assert.Equal(new[] { 1, 1 }, Outputs(graph, 0));
+            Assert.Equal(new[] { 0, 0 }, Inputs(graph, 1));
+            Assert.True(graph.Validate());
+        }
+
+        [Fact]
+        public void GroupAlgorithm_BuildsGroupsAndFinalOrder()
+        {
+            ArraySlice<string> keys = new[] { "A", "B", "A" };
+            var groups = new Group<string>[0];
+            var elementToGroup = new int[0];
+
+            Assert.Equal(2, GroupAlgorithm.BuildGroups(keys, new System.Collections.Generic.Dictionary<string, int>(), ref groups, ref elementToGroup));
+            Assert.Equal(new[] { ("A", 0, 2), ("B", 2, 1) }, groups.Take(2).Select(g => (g.Key, g.Offset, g.Size)));
+            Assert.Equal(new[] { 0, 1, 0 }, elementToGroup.Take(3));
+
+            var finalIndex = new int[0];
+            Assert.Equal(2, GroupAlgorithm.BuildFinalOrder(keys, new System.Collections.Generic.Dictionary<string, int>(), ref groups, ref finalIndex));
+            Assert.Equal(new[] { 0, 2, 1 }, finalIndex.Take(3));
+            Assert.Equal(new[] { ("A", 0, 2), ("B", 2, 1) }, groups.Take(2).Select(g => (g.Key, g.Offset, g.Size)));
+
+            var grouped = new int[3];
+            GroupAlgorithm.CalculateElements(finalIndex, grouped, 3);
+            Assert.Equal(new[] { 0, 2, 1 }, grouped);
+        }
+    }
+}
