@@ -138,6 +138,7 @@ namespace System
 			il.Emit(OpCodes.Ldarg_1);
 
 			il.EmitMemberAccess(methodInfo, ref type);
+			il.EmitCast(type, typeof(TValue));
 			il.Emit(OpCodes.Ret);
 
 			object fDataFunc =
