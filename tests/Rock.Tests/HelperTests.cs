@@ -147,7 +147,7 @@ namespace Rock.Tests
             var half = TimeOffset.FromSeconds(0.5);
             Assert.Equal(1.5, (second + half).Seconds, 6);
             Assert.Equal(0.5, (second - half).Seconds, 6);
-            Assert.True(half < second && second > half && half <= half && second >= half);
+            Assert.True(half < second && second > half && half <= TimeOffset.FromSeconds(0.5) && second >= half);
             Assert.True(half != second && half.Equals((object)TimeOffset.FromSeconds(0.5)));
             Assert.Equal(half.GetHashCode(), TimeOffset.FromSeconds(0.5).GetHashCode());
             Assert.Equal(-1, half.CompareTo(second));

@@ -168,9 +168,9 @@ namespace Rock.Tests
 
             Assert.Equal(0, missing.OrEmpty().Count);
             Assert.True(dictionary.OrEmpty().TryGetValue("b", out var value) && value == 2);
-            Assert.True(dictionary.ContainsAnyKey<string, int, ArrayEnumerator<string>>(new[] { "x", "a" }.GetArrayEnumerator()));
-            Assert.False(dictionary.ContainsAllKeys<string, int, ArrayEnumerator<string>>(new[] { "x", "a" }.GetArrayEnumerator()));
-            Assert.True(dictionary.ContainsAllKeys<string, int, ArrayEnumerator<string>>(new[] { "b", "a" }.GetArrayEnumerator()));
+            Assert.True(dictionary.ContainsAnyKey(new[] { "x", "a" }.GetArrayEnumerator()));
+            Assert.False(dictionary.ContainsAllKeys(new[] { "x", "a" }.GetArrayEnumerator()));
+            Assert.True(dictionary.ContainsAllKeys(new[] { "b", "a" }.GetArrayEnumerator()));
         }
     }
 }

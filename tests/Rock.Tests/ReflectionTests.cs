@@ -28,7 +28,7 @@ namespace Rock.Tests
         public static string Shared = "shared";
         public int Age;
         [NonSerialized] public int Skipped;
-        [UnityEngine.SerializeField] private int m_hidden;
+        [UnityEngine.SerializeField] private int m_hidden = 0;
         public Inner Data;
 
         public string Name { get; set; }
