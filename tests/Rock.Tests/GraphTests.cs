@@ -5,7 +5,7 @@ namespace Rock.Tests
 {
     public class GraphTests
     {
-        private static int[] Outputs(OrientedGraph graph, int node)
+        internal static int[] Outputs(OrientedGraph graph, int node)
             => Enumerable.Range(0, graph[node].OutputCount).Select(i => graph[node].GetOutput(i).Index).ToArray();
 
         private static int[] Inputs(OrientedGraph graph, int node)

@@ -55,20 +55,17 @@ namespace Rock.Tests
 
             builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator(), true);
             Assert.Equal(new[] { "D", "B", "C", "A" }, nodes);
-            Assert.Equal(new[] { 1, 2 }, Outputs(graph, 3));
-            Assert.Equal(new[] { 0 }, Outputs(graph, 2));
+            Assert.Equal(new[] { 1, 2 }, GraphTests.Outputs(graph, 3));
+            Assert.Equal(new[] { 0 }, GraphTests.Outputs(graph, 2));
             Assert.Equal(2, graph[0].InputCount);
 
             builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator());
             Assert.Equal(new[] { "A", "C", "B", "D" }, nodes);
-            Assert.Equal(new[] { 2, 1 }, Outputs(graph, 0));
-            Assert.Equal(new[] { 3 }, Outputs(graph, 1));
+            Assert.Equal(new[] { 2, 1 }, GraphTests.Outputs(graph, 0));
+            Assert.Equal(new[] { 3 }, GraphTests.Outputs(graph, 1));
             Assert.Equal(4, graph.EdgeCount);
             Assert.True(graph.Validate());
         }
-
-        private static int[] Outputs(OrientedGraph graph, int node)
-            => Enumerable.Range(0, graph[node].OutputCount).Select(i => graph[node].GetOutput(i).Index).ToArray();
 
         [Fact]
         public void AttributeCache_FindsTypesWithAttribute()
