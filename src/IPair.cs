@@ -1,3 +1,6 @@
+/// <summary>
+/// A key and a value, read-only.
+/// </summary>
 public interface IPair<TKey, TValue>
 {
     TKey Key { get; }
