@@ -10,7 +10,11 @@ public static class ILGeneratorExtensions
     public static TDelegate ToDelegate<TDelegate>(this DynamicMethod method) where TDelegate : Delegate
         => (TDelegate)method.CreateDelegate(typeof(TDelegate));
     
-    public static ILGenerator EmitCast(this ILGenerator gen, Type actualType, Type requiredType)
+    /// <summary>
+    /// A reference unboxed into a value type leaves the value, or its address in the box when
+    /// asAddress is set, as a field access or call on the struct needs.
+    /// </summary>
+    public static ILGenerator EmitCast(this ILGenerator gen, Type actualType, Type requiredType, bool asAddress = false)
     {
         // When a reference to the value is on the stack, the required type is treated as a
         // reference too, so matching refs emit nothing.
@@ -27,8 +31,7 @@ public static class ILGeneratorExtensions
             }
             else if (requiredType.IsValueType)
             {
-                // Unbox yields a pointer to the boxed value, not a copy of it.
-                gen.Emit(Unbox, requiredType);
+                gen.Emit(asAddress ? Unbox : Unbox_Any, requiredType);
             }
             else if (!actualType.Is(requiredType))
             {
@@ -121,7 +124,7 @@ public static class ILGeneratorExtensions
         if (field.IsStatic)
             throw new ArgumentException("Unsupported member access (field cannot be static): " + field, nameof(field));
         
-        gen.EmitCast(currentTypeOnStack, field.DeclaringType);
+        gen.EmitCast(currentTypeOnStack, field.DeclaringType, true);
         
         // Value-type fields push their address, not a copy, so the next member in the chain works
         // on the field in place.
@@ -157,7 +160,7 @@ public static class ILGeneratorExtensions
         // checks the instance for null.
         var callType = method.DeclaringType.IsValueType ? Call : Callvirt;
 
-        gen.EmitCast(currentTypeOnStack, method.DeclaringType);
+        gen.EmitCast(currentTypeOnStack, method.DeclaringType, true);
         gen.Emit(callType, method);
         currentTypeOnStack = method.ReturnType;
         
@@ -198,7 +201,7 @@ public static class ILGeneratorExtensions
             else
                 gen.Emit(Ldarg_1);
 
-            gen.EmitCast(typeof(TType), field.DeclaringType);
+            gen.EmitCast(typeof(TType), field.DeclaringType, true);
 
             gen.Emit(Ldfld, field);
             gen.EmitCast(field.FieldType, typeof(TMember));
@@ -232,7 +235,7 @@ public static class ILGeneratorExtensions
             else
                 gen.Emit(Ldarg_1);
 
-            gen.EmitCast(typeof(TType), field.DeclaringType);
+            gen.EmitCast(typeof(TType), field.DeclaringType, true);
 
             gen.Emit(Ldarg_2);
             gen.EmitCast(typeof(TMember), field.FieldType);

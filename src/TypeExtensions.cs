@@ -74,10 +74,11 @@ public static class TypeExtensions
     {
         var result = EmptyArray<FieldInfo>.Value;
         // Stops at object, so passing an interface type, whose BaseType is null, will throw.
-        // Results are ordered from the derived type towards the base.
+        // Results are ordered from the derived type towards the base; each level lists only the
+        // fields it declares, so inherited ones appear once.
         while (type != typeof(object))
         {
-            var fields = type.GetFields(flags);
+            var fields = type.GetFields(flags | BindingFlags.DeclaredOnly);
             if (fields.Length > 0)
             {
                 result = result.Length > 0 ? ArrayHelper.Append(result, fields) : fields;
@@ -225,7 +226,8 @@ public static class TypeExtensions
             }
         }
 
-        if (t.IsNested)
+        // A generic parameter reports its generic type as DeclaringType, and is named alone.
+        if (t.IsNested && !t.IsGenericParameter)
         {
             // Nested types are joined with "+", as reflection does.
             baseName = t.DeclaringType.CreateFriendlyName() + "+" + baseName;

@@ -178,8 +178,11 @@ namespace Rock.Tests
             Assert.Equal(1, calls);
         }
 
+        [UnmanagedCallersOnly]
+        private static int Triple(int x) => x * 3;
+
         [Fact]
-        public void SmallHelpers()
+        public unsafe void SmallHelpers()
         {
             Assert.Equal(5, ((Func<int>)null).TryInvoke(5));
             Assert.Equal(3, ((Func<int>)(() => 3)).TryInvoke());
@@ -213,6 +216,10 @@ namespace Rock.Tests
             JobTests.IntFunc doubler = x => x * 2, negate = x => -x;
             IntPtr doublerPointer = Marshal.GetFunctionPointerForDelegate(doubler);
             IntPtr negatePointer = Marshal.GetFunctionPointerForDelegate(negate);
+            IntPtr triplePointer = (IntPtr)(delegate* unmanaged<int, int>)&Triple;
+            var tripler = NativeDelegateCache<JobTests.IntFunc>.Get(triplePointer);
+            Assert.Equal(12, tripler(4));
+            Assert.Same(tripler, NativeDelegateCache<JobTests.IntFunc>.Get(triplePointer));
             Assert.Equal(8, NativeDelegateCache<JobTests.IntFunc>.Get(doublerPointer)(4));
             var cache = new NativeDelegateCache<JobTests.IntFunc>();
             var first = cache.GetDelegate(doublerPointer);

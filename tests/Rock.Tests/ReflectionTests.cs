@@ -16,6 +16,7 @@ namespace Rock.Tests
     {
         public const int Limit = 3;
         private int m_baseField = 1;
+        public int Level;
 
         private int BaseOnly() => m_baseField;
     }
@@ -30,6 +31,7 @@ namespace Rock.Tests
         [NonSerialized] public int Skipped;
         [UnityEngine.SerializeField] private int m_hidden = 0;
         public Inner Data;
+        public object Tag;
 
         public string Name { get; set; }
         public static int Instances { get; set; }
@@ -37,6 +39,7 @@ namespace Rock.Tests
         public event Action Changed;
 
         public string GetName() => Name;
+        public object GetTag() => Tag;
         public void SetName(string name) => Name = name;
         public void Reset() => Name = "";
         public string Greet(string other) => Name + "+" + other;
@@ -68,6 +71,17 @@ namespace Rock.Tests
             P.GetInstanceField("m_hidden").ToSetter<Person, int>()(person, 9);
             Assert.Equal(9, P.GetInstanceField("m_hidden").ToGetter<Person, int>()(person));
             Assert.Equal("shared", P.GetField("Shared").ToGetter<string>()());
+
+            P.GetField("Age").ToSetter<Person, object>()(person, 77);
+            Assert.Equal(77, person.Age);
+            var boxedAge = P.GetField("Age").ToAccessor<Person, object>();
+            boxedAge.Setter(person, 78);
+            Assert.Equal(78, boxedAge.Getter(person));
+            person.Tag = 42;
+            Assert.Equal(42, P.GetField("Tag").ToGetter<Person, int>()(person));
+            object boxedInner = new Person.Inner();
+            typeof(Person.Inner).GetField("Number").ToSetter<object, int>()(boxedInner, 6);
+            Assert.Equal(6, typeof(Person.Inner).GetField("Number").ToGetter<object, int>()(boxedInner));
 
             Assert.True(P.GetField("Age").IsSerialized());
             Assert.False(P.GetField("Skipped").IsSerialized());
@@ -103,6 +117,8 @@ namespace Rock.Tests
             Assert.Equal("ed", P.GetMethod("GetName").ToDelegate<Func<string>>(person)());
             Assert.Equal("ed", P.GetMethod("GetName").ToGetterBoxed<Person, object>()(person));
             Assert.Equal(0, P.GetProperty("Hidden").GetGetMethod().ToGetterBoxed<Person, object>()(person));
+            person.Tag = 42;
+            Assert.Equal(42, P.GetMethod("GetTag").ToGetterBoxed<Person, int>()(person));
             Assert.Throws<NotSupportedException>(() => GetterSetterHelper.Factory<object, int>.Create(typeof(int)));
 
             var path = new MemberInfo[] { P.GetProperty("Name"), typeof(string).GetProperty("Length") };
@@ -140,13 +156,14 @@ namespace Rock.Tests
         [Fact]
         public void ILGeneratorExtensions_EmitMemberChains()
         {
-            var person = new Person { Data = new Person.Inner { Number = 5, Text = "abc" } };
+            var person = new Person { Data = new Person.Inner { Number = 5, Text = "abc" }, Tag = 42 };
             var data = P.GetField("Data");
             var number = typeof(Person.Inner).GetField("Number");
 
             Assert.Equal("ABC", Compile<string>(data, typeof(Person.Inner).GetProperty("Text"), typeof(string).GetMethod("ToUpper", Type.EmptyTypes))(person));
             Assert.Equal(5, Compile<int>(data, number)(person));
             Assert.Equal(5, Compile<object>(data, number)(person));
+            Assert.Equal(42, Compile<int>(P.GetField("Tag"))(person));
 
             var type = P;
             var il = new DynamicMethod("bad", null, Type.EmptyTypes).GetILGenerator();
@@ -168,6 +185,7 @@ namespace Rock.Tests
             Assert.NotNull(P.GetInstanceFieldInherited("m_baseField"));
             Assert.Contains(P.GetInstanceFields(true), f => f.Name == "m_baseField");
             Assert.DoesNotContain(P.GetInstanceFields(false), f => f.Name == "m_baseField");
+            Assert.Single(P.GetInstanceFields(true), f => f.Name == "Level");
             Assert.NotNull(P.GetStaticField("Shared"));
             Assert.Null(P.GetStaticField("Age"));
             Assert.NotNull(P.GetInstanceProperty("Name"));
@@ -195,6 +213,8 @@ namespace Rock.Tests
             Assert.False(typeof(int).IsNullable());
             Assert.Equal("Dictionary<Int32, List<String>>", typeof(Dictionary<int, List<string>>).GetFriendlyName());
             Assert.Equal("Person+Inner", TypeNameCache<Person.Inner>.FriendlyName);
+            Assert.Equal("List<T>", typeof(List<>).GetFriendlyName());
+            Assert.EndsWith("+Enumerator", typeof(Dictionary<int, string>.Enumerator).GetFriendlyName());
             Assert.Equal("Inner", TypeNameCache<Person.Inner>.Name);
 
             Assert.True(P.IsGenericType(typeof(Base<>), out Type[] args) && args[0] == typeof(string));

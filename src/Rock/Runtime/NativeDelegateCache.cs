@@ -45,9 +45,10 @@ namespace Rock.Runtime
 			}
 		}
 		/// <summary>
-		/// Shared by the static Get overloads.
+		/// Shared by the static Get overloads. Not readonly, so their calls keep its cache rather than
+		/// a copy's.
 		/// </summary>
-		private static readonly NativeDelegateCache<TDelegate> m_instance = new NativeDelegateCache<TDelegate>();
+		private static NativeDelegateCache<TDelegate> m_instance = new NativeDelegateCache<TDelegate>();
 
 		/// <summary>
 		/// 通过函数指针获得委托对象
