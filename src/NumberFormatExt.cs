@@ -176,7 +176,7 @@ public static class NumberWriter
 			{
 				if (numDecimals < orderDivision)
 				{// Round value so that it contains no more decimals than NumDecimals.
-					uint pow = 1;
+					ulong pow = 1;
 					for (int i = numDecimals; i < orderDivision; ++i)
 						pow *= (uint)bse;
 
@@ -347,11 +347,11 @@ public static class NumberWriter
 
 			// Zero gives no digits, so a plain zero integer part writes nothing before the decimal
 			// point.
-			int numDigits = CalculateNumDigits(workValue);
+			int numDigits = CalculateNumDigits(workValue, f.Base);
 
 			int totalGroups = (numDigits - 1) / groupSize;
 			Append(output, f.PadChar, f.PadCount - numDigits - totalGroups * f.GroupSeparator.Length);
-			double pow = Math.Pow(10, numDigits - 1);
+			double pow = Math.Pow(f.Base, numDigits - 1);
 
 			while (numDigits > 0)
 			{
@@ -412,15 +412,15 @@ public static class NumberWriter
 	}
 
 	/// <summary>
-	/// Counts decimal digits of an already truncated value; values below 1 give 0.
+	/// Counts digits in the given base of an already truncated value; values below 1 give 0.
 	/// </summary>
-	static int CalculateNumDigits(double truncValue)
+	static int CalculateNumDigits(double truncValue, int bse)
 	{
 		int numDigits = 0;
 
 		while (truncValue >= 1d)
 		{
-			truncValue /= 10;
+			truncValue /= bse;
 			++numDigits;
 		}
 

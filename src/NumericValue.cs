@@ -87,15 +87,20 @@ public partial struct NumericValue : IEquatable<NumericValue>, IConvertible
 
     /// <summary>
     /// When either side is floating point both are compared as doubles, so the int 1 equals the
-    /// double 1.0 whatever the Type, and NaN never equals itself.
+    /// double 1.0 whatever the Type, and NaN never equals itself. Integers also compare their sign,
+    /// so a ulong above long.MaxValue never equals the negative long with the same bits.
     /// </summary>
-    public bool Equals(NumericValue other) => (IsFloatingPoint || other.IsFloatingPoint) ? (AsDouble == other.AsDouble) : (AsInt64 == other.AsInt64);
+    public bool Equals(NumericValue other) => (IsFloatingPoint || other.IsFloatingPoint) ? (AsDouble == other.AsDouble) : (AsInt64 == other.AsInt64 && IsNegative == other.IsNegative);
     public override bool Equals(object obj) => obj is NumericValue && Equals((NumericValue)obj);
     /// <summary>
     /// Hashes the double form so values that compare equal across types, such as 1 and 1.0, also
     /// hash equal.
     /// </summary>
     public override int GetHashCode() => AsDouble.GetHashCode();
+    /// <summary>
+    /// The text the built-in value of Type would give; a default value reads as the integer zero.
+    /// </summary>
+    public override string ToString() => IsNull ? "0" : Convert.ChangeType(IsFloatingPoint ? m_value.Double : Type == typeof(ulong) ? AsUInt64 : (object)AsInt64, Type).ToString();
 
     #region IConvertible
 

@@ -50,6 +50,7 @@ namespace Rock.Tests
             Assert.Equal("zero", Format(writeLong, "0;-0;zero", 0));
             Assert.Equal("#7 0k", Format(writeLong, @"\#0 \0k", 7));
             Assert.Equal("-9,223,372,036,854,775,808", Format(writeLong, "0", long.MinValue));
+            Assert.Equal("1.3 T", Format(writeLong, "0,000,############.# T", 1260000000000));
 
             Writer<ulong> writeULong = NumberWriter.Append;
             Assert.Equal("00FF", Format(writeULong, "0000X", 255UL));
@@ -71,6 +72,8 @@ namespace Rock.Tests
             Assert.Equal("-0.5", Format(writeDouble, "0.#", -0.5));
             Assert.Equal("[0.5]", Format(writeDouble, "0.#;[0.#]", -0.5));
             Assert.Equal("1,234.56", Format(writeDouble, "0,000,##.##", 123456.0));
+            Assert.Equal("FF", Format(writeDouble, "0,X", 255.0));
+            Assert.Equal("1000", Format(writeDouble, "0,X", 4096.0));
             Assert.Equal("zero", Format(writeDouble, "0.#;-0.#;zero", 0.01));
             Assert.Equal("NaN", Format(writeDouble, "0", double.NaN));
             Assert.Equal("Infinity", Format(writeDouble, "0", double.PositiveInfinity));
@@ -179,6 +182,11 @@ namespace Rock.Tests
             Assert.Equal(ulong.MaxValue, big.AsUInt64);
             Assert.Equal(18446744073709551615d, big.AsDouble);
             Assert.False(big.IsNegative);
+            Assert.False(big.Equals((NumericValue)(-1L)));
+            Assert.True(((NumericValue)5).Equals((NumericValue)5UL));
+            Assert.Equal(((NumericValue)5).GetHashCode(), ((NumericValue)5UL).GetHashCode());
+            Assert.Equal(new[] { "42", "2.5", "18446744073709551615", "True", "0" },
+                new[] { (NumericValue)42, 2.5f, big, fromBool, default }.Select(v => Convert.ToString(v)));
 
             NumericValue one = 1, oneDouble = 1.0;
             Assert.True(one.Equals(oneDouble));
