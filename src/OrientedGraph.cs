@@ -222,17 +222,12 @@ public class OrientedGraph
 	{
 		int nodeIndex = m_edges[edgeIndex].TargetNodeIndex;
 		int otherNodeIndex = m_edges[otherEdgeIndex].TargetNodeIndex;
-		// When inputs are dirty, the next rebuild recomputes them from m_edges, so only a clean
-		// index needs patching here. Both lookups must run before the targets change.
-		if (!m_inputsDirty)
-		{
-			int inputEdgeStart = FindNodeInputEdgeIndex(nodeIndex, edgeIndex);
-			int otherInputEdgeStart = FindNodeInputEdgeIndex(otherNodeIndex, otherEdgeIndex);
-			Swap(ref m_inputEdges[inputEdgeStart], ref m_inputEdges[otherInputEdgeStart]);
-		}
-
+		// The inputs are marked for rebuilding rather than patched, so each node's inputs stay in
+		// ascending edge order, which RemoveInputEdges relies on. Input counts do not change.
 		m_edges[edgeIndex].TargetNodeIndex = otherNodeIndex;
 		m_edges[otherEdgeIndex].TargetNodeIndex = nodeIndex;
+
+		m_inputsDirty = true;
 	}
 
 	public int RemoveInputEdges(int nodeIndex)

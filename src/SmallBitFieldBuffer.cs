@@ -64,7 +64,7 @@ public struct SmallBitFieldBuffer
 
 	public void WriteChecked(int value, int bitCount)
 	{
-		uint mask = (uint)((1u << bitCount) - 1);
+		uint mask = (uint)((1uL << bitCount) - 1);
 		// The uint cast makes negative values huge, so they are rejected too.
 		if ((uint)value > mask)
 		{

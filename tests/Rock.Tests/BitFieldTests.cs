@@ -116,6 +116,11 @@ namespace Rock.Tests
             Assert.Equal(-1f, reader.ReadSNorm(4));
             Assert.Equal(7, reader.Read(3));
 
+            var wide = new SmallBitFieldBuffer(false);
+            wide.WriteChecked(5, 32);
+            wide.BitPosition = 0;
+            Assert.Equal(5, wide.Read(32));
+
             var bytes = new SmallBitFieldBuffer(0x0102UL);
             Assert.Equal(8, bytes.AsSpan().Length);
             Span<byte> first = bytes.AsSpan(2);

@@ -45,6 +45,18 @@ namespace Rock.Tests
             Assert.Equal(new[] { 1, 1 }, Outputs(graph, 0));
             Assert.Equal(new[] { 0, 0 }, Inputs(graph, 1));
             Assert.True(graph.Validate());
+
+            graph = new OrientedGraph();
+            graph.AddNode(2, 3);
+            graph.AddNode(2, 3);
+            graph.AddNode();
+            graph.AddNode();
+            Assert.True(graph.Validate());
+            graph.SwapEdgeTargets(0, 3);
+            graph.RemoveNode(3);
+            Assert.Equal(new[] { 2, 2 }, Enumerable.Range(0, 3).SelectMany(node => Outputs(graph, node)));
+            Assert.Equal(new[] { 1, 1 }, Inputs(graph, 2));
+            Assert.True(graph.Validate());
         }
 
         [Fact]
