@@ -118,8 +118,7 @@ namespace Rock.Tests
 
             var wide = new SmallBitFieldBuffer(false);
             wide.WriteChecked(5, 32);
-            wide.BitPosition = 0;
-            Assert.Equal(5, wide.Read(32));
+            Assert.Equal(5, new SmallBitFieldBuffer(wide.BitField.Bits).Read(32));
 
             var bytes = new SmallBitFieldBuffer(0x0102UL);
             Assert.Equal(8, bytes.AsSpan().Length);

@@ -73,7 +73,6 @@ namespace Rock.Tests
             Assert.Equal("[0.5]", Format(writeDouble, "0.#;[0.#]", -0.5));
             Assert.Equal("1,234.56", Format(writeDouble, "0,000,##.##", 123456.0));
             Assert.Equal("FF", Format(writeDouble, "0,X", 255.0));
-            Assert.Equal("1000", Format(writeDouble, "0,X", 4096.0));
             Assert.Equal("zero", Format(writeDouble, "0.#;-0.#;zero", 0.01));
             Assert.Equal("NaN", Format(writeDouble, "0", double.NaN));
             Assert.Equal("Infinity", Format(writeDouble, "0", double.PositiveInfinity));

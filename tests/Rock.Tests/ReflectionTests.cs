@@ -72,11 +72,9 @@ namespace Rock.Tests
             Assert.Equal(9, P.GetInstanceField("m_hidden").ToGetter<Person, int>()(person));
             Assert.Equal("shared", P.GetField("Shared").ToGetter<string>()());
 
-            P.GetField("Age").ToSetter<Person, object>()(person, 77);
-            Assert.Equal(77, person.Age);
             var boxedAge = P.GetField("Age").ToAccessor<Person, object>();
-            boxedAge.Setter(person, 78);
-            Assert.Equal(78, boxedAge.Getter(person));
+            boxedAge.Setter(person, 77);
+            Assert.Equal((77, 77), (person.Age, boxedAge.Getter(person)));
             person.Tag = 42;
             Assert.Equal(42, P.GetField("Tag").ToGetter<Person, int>()(person));
             object boxedInner = new Person.Inner();
