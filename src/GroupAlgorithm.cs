@@ -56,6 +56,8 @@ public static class GroupAlgorithm
             grp.Size = 0;
         }
 
+        ArrayHelper.EnsureCapacity(ref elementToFinalIndex, keys.Count);
+
         // Set element offsets - this converts groups size back to size per group and keeps the counters
         for (var e = 0; e < keys.Count; e++)
         {

@@ -124,6 +124,7 @@ public static class ILGeneratorExtensions
         if (field.IsStatic)
             throw new ArgumentException("Unsupported member access (field cannot be static): " + field, nameof(field));
         
+        EmitStructAddress(gen, ref currentTypeOnStack);
         gen.EmitCast(currentTypeOnStack, field.DeclaringType, true);
         
         // Value-type fields push their address, not a copy, so the next member in the chain works
@@ -160,11 +161,25 @@ public static class ILGeneratorExtensions
         // checks the instance for null.
         var callType = method.DeclaringType.IsValueType ? Call : Callvirt;
 
+        if (method.DeclaringType.IsValueType)
+            EmitStructAddress(gen, ref currentTypeOnStack);
         gen.EmitCast(currentTypeOnStack, method.DeclaringType, true);
         gen.Emit(callType, method);
         currentTypeOnStack = method.ReturnType;
         
         return gen;
+    }
+    
+    /// A struct value left by a property or method is kept in a local, whose address the next
+    /// field or call on the struct needs.
+    private static void EmitStructAddress(ILGenerator gen, ref Type currentTypeOnStack)
+    {
+        if (!currentTypeOnStack.IsValueType)
+            return;
+        var local = gen.DeclareLocal(currentTypeOnStack);
+        gen.Emit(Stloc, local);
+        gen.Emit(Ldloca, local);
+        currentTypeOnStack = currentTypeOnStack.MakeByRefType();
     }
     
     public static ILGenerator EmitFieldLoad(this ILGenerator gen, FieldInfo field)

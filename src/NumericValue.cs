@@ -129,7 +129,7 @@ public partial struct NumericValue : IEquatable<NumericValue>, IConvertible
     byte IConvertible.ToByte(IFormatProvider provider) => (byte)AsUInt;
     char IConvertible.ToChar(IFormatProvider provider) => AsChar;
     DateTime IConvertible.ToDateTime(IFormatProvider provider) => throw new InvalidCastException("Cannot convert NumericValue to DateTime");
-    decimal IConvertible.ToDecimal(IFormatProvider provider) => (decimal)AsDouble;
+    decimal IConvertible.ToDecimal(IFormatProvider provider) => IsFloatingPoint ? (decimal)AsDouble : Type == typeof(ulong) ? (decimal)AsUInt64 : AsInt64;
     double IConvertible.ToDouble(IFormatProvider provider) => AsDouble;
     short IConvertible.ToInt16(IFormatProvider provider) => (short)AsInt;
     int IConvertible.ToInt32(IFormatProvider provider) => AsInt;
@@ -142,8 +142,8 @@ public partial struct NumericValue : IEquatable<NumericValue>, IConvertible
     {
         if (IsFloatingPoint)
         {
-            // A double narrowed to float here loses precision before conversion.
-            return Convert.ChangeType(AsFloat, conversionType, provider);
+            // A float stays a float and a double stays a double, so no precision is lost.
+            return Convert.ChangeType(Type == typeof(float) ? AsFloat : (object)AsDouble, conversionType, provider);
         }
         else if (Type == typeof(ulong))
         {

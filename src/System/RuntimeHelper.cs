@@ -10,9 +10,9 @@ namespace System
 
 		public static bool IsAnonymousMethod(this Delegate handler)
 		{
-			// This is true for every delegate that is not a closure, including static methods and
-			// ordinary instance methods.
-			return !handler.IsClosure();
+			// Lambdas that capture nothing live on the compiler's "<>c" class; closures are not
+			// counted.
+			return handler.Target != null && handler.Target.GetType().Name.StartsWith(AnonymousMethodInstanceType, StringComparison.OrdinalIgnoreCase) && !handler.IsClosure();
 		}
 
 		public static bool IsClosure(this Delegate handler)

@@ -202,6 +202,9 @@ namespace Rock.Tests
 
             IConvertible convertible = negative;
             Assert.Equal((short)-3, convertible.ToType(typeof(short), null));
+            Assert.Equal(0.1, ((IConvertible)(NumericValue)0.1).ToType(typeof(double), null));
+            Assert.Equal(new[] { 1234567890123456m, 18446744073709551615m, 2.5m, 0.1m },
+                new[] { (NumericValue)1234567890123456L, big, 2.5f, 0.1 }.Select(v => Convert.ToDecimal(v)));
             Assert.Throws<InvalidCastException>(() => convertible.ToDateTime(null));
             Assert.Throws<InvalidCastException>(() => convertible.ToType(typeof(DateTime), null));
             Assert.True(default(NumericValue).IsNull);

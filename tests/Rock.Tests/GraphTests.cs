@@ -75,6 +75,12 @@ namespace Rock.Tests
             Assert.Equal(new[] { 0, 2, 1 }, finalIndex.Take(3));
             Assert.Equal(new[] { ("A", 0, 2), ("B", 2, 1) }, groups.Take(2).Select(g => (g.Key, g.Offset, g.Size)));
 
+            ArraySlice<int> fiveKeys = new[] { 4, 2, 4, 4, 7, 2 };
+            var intGroups = new Group<int>[0];
+            int[] finalOfFive = new int[0], groupOfFive = new int[0];
+            GroupAlgorithm.BuildFinalOrder(fiveKeys, new System.Collections.Generic.Dictionary<int, int>(), ref intGroups, ref finalOfFive, ref groupOfFive);
+            Assert.Equal(new[] { 0, 3, 1, 2, 5, 4 }, finalOfFive.Take(6));
+
             var grouped = new int[3];
             GroupAlgorithm.CalculateElements(finalIndex, grouped, 3);
             Assert.Equal(new[] { 0, 2, 1 }, grouped);

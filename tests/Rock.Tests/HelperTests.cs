@@ -206,6 +206,8 @@ namespace Rock.Tests
             Assert.False(closure.IsAnonymousMethod());
             Assert.False(lambda.IsClosure());
             Assert.True(lambda.IsAnonymousMethod());
+            Assert.False(((Func<int, int>)Math.Abs).IsAnonymousMethod());
+            Assert.False(((Func<string>)"a".ToUpper).IsAnonymousMethod());
 
             Comparison<int> descending = (x, y) => y.CompareTo(x);
             FunctorComparer<int> comparer = descending;

@@ -36,6 +36,7 @@ namespace Rock.Tests
         public string Name { get; set; }
         public static int Instances { get; set; }
         public int Hidden => m_hidden;
+        public Inner Copy => Data;
         public event Action Changed;
 
         public string GetName() => Name;
@@ -53,6 +54,7 @@ namespace Rock.Tests
         {
             public int Number;
             public string Text { get; set; }
+            public int Next() => Number + 1;
         }
     }
 
@@ -162,6 +164,8 @@ namespace Rock.Tests
             Assert.Equal(5, Compile<int>(data, number)(person));
             Assert.Equal(5, Compile<object>(data, number)(person));
             Assert.Equal(42, Compile<int>(P.GetField("Tag"))(person));
+            Assert.Equal(5, Compile<int>(P.GetProperty("Copy"), number)(person));
+            Assert.Equal(6, Compile<int>(P.GetProperty("Copy"), typeof(Person.Inner).GetMethod("Next"))(person));
 
             var type = P;
             var il = new DynamicMethod("bad", null, Type.EmptyTypes).GetILGenerator();
