@@ -19,6 +19,8 @@ public struct Accessor<T, TMember>
 
 public static class AttributeCache
 {
+    private static readonly object m_lock = new object();
+    private static readonly HashSet<Assembly> m_scannedAssemblies = new HashSet<Assembly>();
     private static Dictionary<Type, List<Type>> m_attributeOnTypes;
     public static int Version { get; private set; }
 
@@ -31,28 +33,35 @@ public static class AttributeCache
     {
         Load();
 
-        if (!m_attributeOnTypes.TryGetValue(attributeType, out var set))
+        lock (m_lock)
         {
-            return ListReader<Type>.Empty;
-        }
+            if (!m_attributeOnTypes.TryGetValue(attributeType, out var set))
+            {
+                return ListReader<Type>.Empty;
+            }
 
-        return set;
+            return set;
+        }
     }
 
     public static void Load()
     {
-        if (m_attributeOnTypes == null)
+        lock (m_lock)
         {
-            m_attributeOnTypes = new Dictionary<Type, List<Type>>(16);
-            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-
-            // Assemblies loaded after this subscription are scanned by OnAssemblyLoad, so later
-            // loads still add to the cache.
-            AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
-
-            foreach (var assembly in assemblies)
+            if (m_attributeOnTypes == null)
             {
-                LoadFromAssembly(assembly);
+                m_attributeOnTypes = new Dictionary<Type, List<Type>>(16);
+
+                // Assemblies loaded after this subscription are scanned by OnAssemblyLoad, so later
+                // loads still add to the cache; one that is also in the snapshot below is scanned
+                // once.
+                AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
+                var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+
+                foreach (var assembly in assemblies)
+                {
+                    LoadFromAssembly(assembly);
+                }
             }
         }
     }
@@ -71,12 +80,32 @@ public static class AttributeCache
             return;
         }
 
-        lock (m_attributeOnTypes)
+        lock (m_lock)
         {
-            bool foundAnyAttributes = false;
-
-            foreach (var type in assembly.GetTypes())
+            if (!m_scannedAssemblies.Add(assembly))
             {
+                return;
+            }
+
+            bool foundAnyAttributes = false;
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // The types that loaded are still scanned; the others are null here.
+                types = e.Types;
+            }
+
+            foreach (var type in types)
+            {
+                if (type == null)
+                {
+                    continue;
+                }
+
                 // The key is the attribute's runtime type. Looking up a base attribute type finds
                 // only types whose attribute is exactly that type. A type carrying the same
                 // attribute twice is listed twice.

@@ -7,8 +7,7 @@ public static class EnumNameExtensions
         where TEnum : struct, Enum
     {
         /// <summary>
-        /// One dictionary per enum type; it is filled lazily with no locking, so concurrent first
-        /// calls for the same type are not synchronised.
+        /// One dictionary per enum type; it is filled lazily, under a lock on the dictionary.
         /// </summary>
         public static Dictionary<TEnum, string> Lookup = new Dictionary<TEnum, string>(EnumComparer<TEnum>.Default);
     }
@@ -18,8 +17,11 @@ public static class EnumNameExtensions
     {
         // ToString allocates a string on each call; caching it means each value allocates only
         // once.
-        if(!Cache<TEnum>.Lookup.TryGetValue(enumValue, out var str))
-            Cache<TEnum>.Lookup[enumValue] = str = enumValue.ToString();
-        return str;
+        lock (Cache<TEnum>.Lookup)
+        {
+            if(!Cache<TEnum>.Lookup.TryGetValue(enumValue, out var str))
+                Cache<TEnum>.Lookup[enumValue] = str = enumValue.ToString();
+            return str;
+        }
     }
 }

@@ -23,7 +23,11 @@ public ref struct FormatArgs
     /// </summary>
     public override bool Equals(object obj) => false;
     
-    public override int GetHashCode() => HashCode.Combine(Raw.GetHashCode(), Padding, DecimalPlaces, Base, ThousandSeparation);
+    public override unsafe int GetHashCode()
+    {
+        fixed (char* p = Raw)
+            return HashCode.Combine(StringHelper.GetHashCode(p, Raw.Length), Padding, DecimalPlaces, Base, ThousandSeparation);
+    }
     
     /// <summary>
     /// Compares only the Raw text ordinally; padding, base and the other settings are ignored.

@@ -150,9 +150,7 @@ public static class ILGeneratorExtensions
             throw new ArgumentException("Unsupported member access (method cannot be null): " + method, nameof(method));
         if (method.IsStatic)
             throw new ArgumentException("Unsupported member access (method cannot be static): " + method, nameof(method));
-        // Reflection reports void as typeof(void), never null, so void methods get through this
-        // check.
-        if (method.ReturnType == null)
+        if (method.ReturnType == typeof(void))
             throw new ArgumentException("Unsupported member access (method must have return type): " + method, nameof(method));
         if (method.GetParameters().Length != 0)
             throw new ArgumentException("Unsupported member access (method must have no arguments): " + method, nameof(method));

@@ -126,7 +126,12 @@ public class
             m_enumerator.Dispose();
         }
         void System.Collections.IEnumerator.Reset()
-        { ((System.Collections.IEnumerator)m_enumerator).Reset(); }
+        {
+            // The boxed copy is reset, then stored back.
+            System.Collections.IEnumerator enumerator = m_enumerator;
+            enumerator.Reset();
+            m_enumerator = (Dictionary<TKey, KeyInfo>.Enumerator)enumerator;
+        }
     }
 
     /// <summary>

@@ -105,8 +105,8 @@ public class OrientedGraphBuilder<T>
 		{
 			get
 			{
-				// Every child must already be in m_nodes. This holds because traversal registered
-				// it, unless it was null, which makes this lookup fail.
+				// Every child is already in m_nodes, because traversal registered it; MoveNext
+				// skips the null children that traversal skipped.
 				int index = m_nodes[m_childEnumerator.Current];
 				return m_reverseIndex ? m_nodes.Count - 1 - index : index;
 			}
@@ -129,7 +129,12 @@ public class OrientedGraphBuilder<T>
 
 		public bool MoveNext()
 		{
-			return m_childEnumerator.MoveNext();
+			while (m_childEnumerator.MoveNext())
+			{
+				if (m_childEnumerator.Current != null)
+					return true;
+			}
+			return false;
 		}
 
 		public void Reset()

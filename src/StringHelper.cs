@@ -80,9 +80,9 @@ public static partial class StringHelper
                 int* offset1 = (int*)chPtr1;
                 int* offset2 = (int*)chPtr2;
 
-                // Scans the ints in the string header before the chars for one field holding 37 in
-                // the first string and 38 in the second.
-                for (int i = 1; i < RuntimeHelpers.OffsetToStringData / 4 - 1; i++)
+                // Scans the ints in the string header before the chars, past the first, for one
+                // field holding 37 in the first string and 38 in the second.
+                for (int i = 1; i < RuntimeHelpers.OffsetToStringData / 4; i++)
                 {
                     if (offset1[-i] == 37 && offset2[-i] == 38)
                     {

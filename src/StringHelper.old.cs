@@ -18,13 +18,12 @@ public static partial class StringHelper
         {
             num3 = *numPtr;
             num1 = (num1 << 5) + num1 ^ num3;
-            // For an odd length this reads one char past the end before the break.
-            num3 = numPtr[1];
             if (length == 1)
             {
                 break;
             }
 
+            num3 = numPtr[1];
             num2 = (num2 << 5) + num2 ^ num3;
             numPtr += 2;
         }
@@ -47,12 +46,12 @@ public static partial class StringHelper
             // Each char is lowercased first so case variants give the same hash.
             num3 = char.ToLowerInvariant(*numPtr);
             num1 = (num1 << 5) + num1 ^ num3;
-            num3 = char.ToLowerInvariant(numPtr[1]);
             if (length == 1)
             {
                 break;
             }
 
+            num3 = char.ToLowerInvariant(numPtr[1]);
             num2 = (num2 << 5) + num2 ^ num3;
             numPtr += 2;
         }

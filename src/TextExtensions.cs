@@ -9,10 +9,9 @@ public static class TextExtensions
 	public static bool TryParseInt32<T>(this T input, out int result) where T : struct, ITextEnumerator
 	{
 		bool returnVal = TryParseInt64(input, out long res);
-		// Casts without range check, so values outside int wrap silently while still returning
-		// true.
+		// Values outside int fail rather than wrap.
 		result = (int)res;
-		return returnVal;
+		return returnVal && res >= int.MinValue && res <= int.MaxValue;
 	}
 
 	public static bool TryParseInt64<T>(this T input, out long result) where T : struct, ITextEnumerator

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.InteropServices;
 using System.Text;
 using Rock.Runtime;
@@ -65,6 +68,12 @@ namespace Rock.Tests
             Assert.Equal(new[] { 3 }, GraphTests.Outputs(graph, 1));
             Assert.Equal(4, graph.EdgeCount);
             Assert.True(graph.Validate());
+
+            // A null child is skipped, in the edges as in the traversal.
+            children["D"] = new string[] { null };
+            builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator());
+            Assert.Equal(new[] { "A", "C", "B", "D" }, nodes);
+            Assert.Equal(4, graph.EdgeCount);
         }
 
         [Fact]
@@ -74,6 +83,22 @@ namespace Rock.Tests
 
             Assert.Equal(1, types.Count);
             Assert.Equal(typeof(MarkedType), types[0]);
+
+            // An assembly loaded later, with a type whose base cannot be loaded, still has its marked
+            // type listed.
+            var missing = new PersistedAssemblyBuilder(new AssemblyName("Missing"), typeof(object).Assembly);
+            var missingBase = missing.DefineDynamicModule("Missing").DefineType("Base", TypeAttributes.Public);
+            var plugin = new PersistedAssemblyBuilder(new AssemblyName("Plugin"), typeof(object).Assembly);
+            var module = plugin.DefineDynamicModule("Plugin");
+            var marked = module.DefineType("Marked", TypeAttributes.Public);
+            marked.SetCustomAttribute(new CustomAttributeBuilder(typeof(MarkedAttribute).GetConstructor(Type.EmptyTypes), new object[0]));
+            marked.DefineField("Attribute", typeof(CachedAttribute), FieldAttributes.Public);
+            marked.CreateType();
+            module.DefineType("Broken", TypeAttributes.Public, missingBase.CreateType()).CreateType();
+            var stream = new MemoryStream();
+            plugin.Save(stream);
+            var assembly = Assembly.Load(stream.ToArray());
+            Assert.Equal(assembly.GetType("Marked"), AttributeCache.GetTypesWithAttribute<MarkedAttribute>()[1]);
         }
 
         [Fact]

@@ -171,6 +171,7 @@ namespace Rock.Tests
             var il = new DynamicMethod("bad", null, Type.EmptyTypes).GetILGenerator();
             Assert.Throws<ArgumentException>(() => il.EmitMemberAccess(P.GetField("Shared"), ref type));
             Assert.Throws<ArgumentException>(() => il.EmitMemberAccess(P.GetMethod("Greet"), ref type));
+            Assert.Throws<ArgumentException>(() => il.EmitMemberAccess(P.GetMethod("Reset"), ref type));
             Assert.Throws<ArgumentException>(() => il.EmitMemberAccess((MemberInfo)P.GetEvent("Changed"), ref type));
         }
 

@@ -68,6 +68,7 @@ namespace Rock.Tests
             Assert.False(new StringSpan("-9223372036854775809").TryParseInt64(out _));
             Assert.False(new StringSpan("99999999999999999999").TryParseInt64(out _));
             Assert.False(new StringSpan("12a").TryParseInt32(out _));
+            Assert.False(new StringSpan("3000000000").TryParseInt32(out _));
             Assert.False(StringSpan.Empty.TryParseInt32(out _));
             Assert.False(new StringSpan("-").TryParseInt64(out _));
             Assert.True(new CharSpan("42".ToCharArray()).TryParseInt64(out l) && l == 42);
