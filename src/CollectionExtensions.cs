@@ -106,11 +106,11 @@ public static class CollectionExtensions
         return false;
     }
     
-    public static bool TryDequeue<T>(this Queue<T> stack, out T item)
+    public static bool TryDequeue<T>(this Queue<T> queue, out T item)
     {
-        if (stack.Count > 0)
+        if (queue.Count > 0)
         {
-            item = stack.Dequeue();
+            item = queue.Dequeue();
             return true;
         }
         item = default;

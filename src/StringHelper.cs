@@ -39,8 +39,8 @@ public static partial class StringHelper
     /// </summary>
     private static Func<int, string> FindAllocator()
     {
-        var flags1 = BindingFlags.Static | BindingFlags.NonPublic;
-        foreach (var method in typeof(string).GetMethods(flags1))
+        var flags = BindingFlags.Static | BindingFlags.NonPublic;
+        foreach (var method in typeof(string).GetMethods(flags))
         {
             if (!method.MatchesSignature<Func<int, string>>())
             {

@@ -8,10 +8,10 @@ public static class TextExtensions
 	#region Int32
 	public static bool TryParseInt32<T>(this T input, out int result) where T : struct, ITextEnumerator
 	{
-		bool returnVal = TryParseInt64(input, out long res);
+		bool parsed = TryParseInt64(input, out long value);
 		// Values outside int fail rather than wrap.
-		result = (int)res;
-		return returnVal && res >= int.MinValue && res <= int.MaxValue;
+		result = (int)value;
+		return parsed && value >= int.MinValue && value <= int.MaxValue;
 	}
 
 	public static bool TryParseInt64<T>(this T input, out long result) where T : struct, ITextEnumerator
@@ -70,9 +70,9 @@ public static class TextExtensions
 	#region Float
 	public static bool TryParseFloat<T>(this T text, out float result) where T : struct, ITextEnumerator
 	{
-		bool r = TryParseDouble(text, out var r2);
-		result = (float)r2;
-		return r;
+		bool parsed = TryParseDouble(text, out var value);
+		result = (float)value;
+		return parsed;
 	}
 
 	public static bool TryParseDouble<T>(this T input, out double result) where T : struct, ITextEnumerator
@@ -86,10 +86,10 @@ public static class TextExtensions
 			return false;
 
 		char c = input[0];
-		double isNegative = 1;
+		double sign = 1;
 		if (c == '-')
 		{
-			isNegative = -1;
+			sign = -1;
 			++i;
 
 			if (i >= len)
@@ -104,7 +104,7 @@ public static class TextExtensions
 
 			if (i >= len)
 			{// End of text?
-				result = isNegative * result;
+				result = sign * result;
 				return true;
 			}
 		}
@@ -115,7 +115,7 @@ public static class TextExtensions
 
 		// Each fractional digit is scaled by a power of ten built by repeated multiplication, so
 		// long fractions accumulate rounding error.
-		double x = 0.1d;
+		double placeValue = 0.1d;
 		while (i < len)
 		{
 			c = input[i++];
@@ -123,11 +123,11 @@ public static class TextExtensions
 			if (c < '0' || c > '9')
 				return false;
 
-			result += (c - '0') * x;
-			x *= 0.1;
+			result += (c - '0') * placeValue;
+			placeValue *= 0.1;
 		}
 
-		result = isNegative * result;
+		result = sign * result;
 		return true;
 	}
 	#endregion

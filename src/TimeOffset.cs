@@ -121,20 +121,20 @@ public struct TimeOffset : IEquatable<TimeOffset>, IComparable<TimeOffset>
 	/// Creates a time interval that represents a specified number of milliseconds, where the specification is accurate
 	/// to the nearest millisecond.
 	/// </summary>
-	public static TimeOffset FromMilliseconds(double miliseconds)
+	public static TimeOffset FromMilliseconds(double milliseconds)
 	{
-		return new TimeOffset((long)((miliseconds * 0.001 * Frequency) + 0.5));
+		return new TimeOffset((long)((milliseconds * 0.001 * Frequency) + 0.5));
 	}
 
 	/// <summary>
 	/// Creates a time interval that represents a specified number of milliseconds, where the specification is accurate
 	/// to the nearest millisecond.
 	/// </summary>
-	public static TimeOffset FromMilliseconds(int miliseconds)
+	public static TimeOffset FromMilliseconds(int milliseconds)
 	{
 		// Integer form truncates toward zero: at 10000000 ticks per second, 1 ms gives 10000
 		// ticks.
-		return new TimeOffset(((long)miliseconds * Frequency) / 1000);
+		return new TimeOffset(((long)milliseconds * Frequency) / 1000);
 	}
 
 	//****************************************

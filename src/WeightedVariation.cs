@@ -18,16 +18,16 @@ public struct WeightedVariation
     public static int Remove(ref Span<WeightedVariation> variations, ref float totalWeight, float normalizedRandomValue)
     {
         var i = 0;
-        var d = 0f;
-        var t = normalizedRandomValue * totalWeight;
+        var cumulativeWeight = 0f;
+        var targetWeight = normalizedRandomValue * totalWeight;
         while (true)
         {
             var variation = variations[i];
-            d += variation.Weight;
+            cumulativeWeight += variation.Weight;
 
-            // Accepting the last entry ensures a pick even when float rounding leaves d just below
-            // t.
-            if (d >= t || i == variations.Length - 1)
+            // Accepting the last entry ensures a pick even when float rounding leaves the cumulative
+            // weight just below the target.
+            if (cumulativeWeight >= targetWeight || i == variations.Length - 1)
             {
                 totalWeight -= variation.Weight;
                 variations[i] = variations[^1];
