@@ -3,12 +3,12 @@ public static class CharExtensions
     public const char NoBreakSpace = '\u00A0', NextLine = '\u0085';
     
     /// <summary>
-    /// Besides ASCII space and tab through carriage return (9 to 13), also accepts no-break space
-    /// (160) and next line (133), the two constants above.
+    /// Besides ASCII space and tab through carriage return (9 to 13), also accepts the two
+    /// constants above, no-break space and next line.
     /// </summary>
     public static bool IsWhiteSpaceASCII(this char c)
     {
-        return c == 32 || c >= 9 && c <= 13 || c == 160 || c == 133;
+        return c == 32 || c >= 9 && c <= 13 || c == NoBreakSpace || c == NextLine;
     }
     
     /// <summary>

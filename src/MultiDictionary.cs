@@ -316,7 +316,7 @@ public class
             if (valueComparer == null)
                 valueComparer = EqualityComparer<TValue>.Default;
 
-            int previousIndex = -1;
+            int previousIndex = EndOfList;
             int index = info.FirstIndex;
             while (index != EndOfList)
             {
@@ -326,13 +326,13 @@ public class
                 {
                     info.Count--;
                     m_count--;
-                    if (previousIndex == -1)
+                    if (previousIndex == EndOfList)
                         info.FirstIndex = element.Next;
                     else
                         m_elements[previousIndex].Next = element.Next;
 
                     // Removing the tail makes the previous slot the new tail. With no previous
-                    // slot this stores -1, which equals EndOfList.
+                    // slot this stores EndOfList.
                     if (element.Next == EndOfList)
                         info.LastIndex = previousIndex;
 

@@ -10,16 +10,16 @@ public static class SmallBitFieldBufferExtensions
 {
     public static Span<byte> AsSpan(ref this SmallBitFieldBuffer buffer)
     {
-        return buffer.AsSpanUnchecked(8);
+        return buffer.AsSpanUnchecked(SmallBitFieldBuffer.Size);
     }
 
     public static Span<byte> AsSpan(ref this SmallBitFieldBuffer buffer, int byteCount)
     {
         // Eight bytes is the size of the ulong behind the buffer. Negative counts are not checked
         // here.
-        if (byteCount > 8)
+        if (byteCount > SmallBitFieldBuffer.Size)
         {
-            throw new ArgumentException($"Maximum {nameof(byteCount)} is {8}", nameof(byteCount));
+            throw new ArgumentException($"Maximum {nameof(byteCount)} is {SmallBitFieldBuffer.Size}", nameof(byteCount));
         }
 
         return buffer.AsSpanUnchecked(byteCount);
