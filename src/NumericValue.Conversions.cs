@@ -16,13 +16,13 @@ partial struct NumericValue
     public static implicit operator NumericValue(ulong value) => new NumericValue(typeof(ulong), (long)value);
 
     public static implicit operator NumericValue(int value) => new NumericValue(typeof(int), value);
-    public static implicit operator NumericValue(uint value) => new NumericValue(typeof(uint), (long)value);
+    public static implicit operator NumericValue(uint value) => new NumericValue(typeof(uint), value);
 
     public static implicit operator NumericValue(short value) => new NumericValue(typeof(short), value);
-    public static implicit operator NumericValue(ushort value) => new NumericValue(typeof(ushort), (long)value);
+    public static implicit operator NumericValue(ushort value) => new NumericValue(typeof(ushort), value);
 
-    public static implicit operator NumericValue(byte value) => new NumericValue(typeof(byte), (long)value);
-    public static implicit operator NumericValue(sbyte value) => new NumericValue(typeof(sbyte), (long)value);
+    public static implicit operator NumericValue(byte value) => new NumericValue(typeof(byte), value);
+    public static implicit operator NumericValue(sbyte value) => new NumericValue(typeof(sbyte), value);
 
     public static implicit operator NumericValue(char value) => new NumericValue(typeof(char), value);
     /// <summary>

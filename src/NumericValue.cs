@@ -80,7 +80,7 @@ public partial struct NumericValue : IEquatable<NumericValue>, IConvertible
         Type = typeof(float);
         // A float is widened to double for storage and narrowed again by AsFloat, which gives back
         // the same float.
-        m_value = new Number() { Double = (double)value };
+        m_value = new Number() { Double = value };
     }
 
     #endregion

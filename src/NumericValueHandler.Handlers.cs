@@ -12,9 +12,9 @@ public abstract partial class NumericValueHandler
         handlers.Add(typeof(byte), new NumericValueHandler<byte>(x => (byte)x.AsUInt, x => x));
         handlers.Add(typeof(short), new NumericValueHandler<short>(x => (short)x.AsInt, x => x));
         handlers.Add(typeof(ushort), new NumericValueHandler<ushort>(x => (ushort)x.AsUInt, x => x));
-        handlers.Add(typeof(int), new NumericValueHandler<int>(x => (int)x.AsInt, x => x));
-        handlers.Add(typeof(uint), new NumericValueHandler<uint>(x => (uint)x.AsUInt, x => x));
-        handlers.Add(typeof(long), new NumericValueHandler<long>(x => (long)x.AsInt64, x => x));
+        handlers.Add(typeof(int), new NumericValueHandler<int>(x => x.AsInt, x => x));
+        handlers.Add(typeof(uint), new NumericValueHandler<uint>(x => x.AsUInt, x => x));
+        handlers.Add(typeof(long), new NumericValueHandler<long>(x => x.AsInt64, x => x));
         handlers.Add(typeof(ulong), new NumericValueHandler<ulong>(x => x.AsUInt64, x => x));
         handlers.Add(typeof(float), new NumericValueHandler<float>(x => (float)x.AsFloat, x => x));
         handlers.Add(typeof(double), new NumericValueHandler<double>(x => x.AsDouble, x => x));

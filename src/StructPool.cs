@@ -12,8 +12,7 @@ public static class StructPool
     /// </summary>
     public static Element<T> Get<T>(T data) where T : struct
     {
-        var box = Element<T>.Get(data);
-        return box;
+        return Element<T>.Get(data);
     }
 
     #endregion

@@ -134,7 +134,7 @@ public struct TimeOffset : IEquatable<TimeOffset>, IComparable<TimeOffset>
 	{
 		// Integer form truncates toward zero: at 10000000 ticks per second, 1 ms gives 10000
 		// ticks.
-		return new TimeOffset(((long)milliseconds * Frequency) / 1000);
+		return new TimeOffset((milliseconds * Frequency) / 1000);
 	}
 
 	//****************************************

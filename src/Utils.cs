@@ -13,7 +13,7 @@ public static class Utils
     /// </summary>
     public static bool IsNull<T>(ref T value) => Utils<T>.IsValueType
         ? Utils<T>.IsNullable && value.Equals(null)
-        : (object)value == null;
+        : value == null;
 
     public static bool IsNull<T>(T value) => IsNull(ref value);
 

@@ -141,9 +141,8 @@ namespace System
 			il.EmitCast(type, typeof(TValue));
 			il.Emit(OpCodes.Ret);
 
-			object fDataFunc =
-				dynamicMethod.CreateDelegate(typeof(Func<T, TValue>), null);
-			return (Func<T, TValue>)fDataFunc;
+			return (Func<T, TValue>)dynamicMethod.CreateDelegate(
+				typeof(Func<T, TValue>), null);
 		}
 
 		/// <summary>

@@ -96,7 +96,7 @@ namespace System.Collections.Generic
 				tmpArray = new T[ArrayHelper.CalculateCapacity(tmpArray.Length, hashset.Count)];
 			}
 			hashset.CopyTo(tmpArray);
-			return new ArraySlice<T>((ArrayReader<T>)tmpArray, 0, hashset.Count);
+			return new ArraySlice<T>(tmpArray, 0, hashset.Count);
 		}
 
 		public static bool ContainsAny<T, TEnumerator>(this HashSet<T> hashset, TEnumerator enumerator) where TEnumerator : struct, IEnumerator<T> => new HashSetReader<T>(hashset).ContainsAny<T, TEnumerator>(enumerator);
