@@ -87,6 +87,6 @@ public static class MemberInfoExtensions
         }
 
         // Events, constructors and other member kinds have no single value type, so they throw.
-        throw new System.NotSupportedException("MemberInfo.GetReturnType required MethodInfo, PropertyInfo or FieldInfo");
+        throw new NotSupportedException("MemberInfo.GetReturnType required MethodInfo, PropertyInfo or FieldInfo");
     }
 }

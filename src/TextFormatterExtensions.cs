@@ -12,7 +12,7 @@ public static class TextFormatterExtensions
 	/// <summary>
 	/// Query all the TextFormattable types this formatter supports.
 	/// </summary>
-	public static System.Collections.Generic.ArrayReader<Type> GetFormattedTypes(this ITextFormatter formatter)
+	public static ArrayReader<Type> GetFormattedTypes(this ITextFormatter formatter)
 	{
 		var type = formatter.GetType();
 		// Caches per concrete formatter type; the dictionary is not locked, so concurrent first

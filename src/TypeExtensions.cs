@@ -175,7 +175,7 @@ public static class TypeExtensions
                 // nothing matches.
                 if (result != null)
                 {
-                    throw new System.InvalidOperationException($"Ambiguous signature match: {methodInfo.Name}, {((Delegate)(object)result).Method.Name}");
+                    throw new InvalidOperationException($"Ambiguous signature match: {methodInfo.Name}, {((Delegate)(object)result).Method.Name}");
                 }
                 result = methodInfo.ToDelegate<TDelegate>();
             }

@@ -34,7 +34,7 @@ namespace System.Collections.Generic
 		/// <summary>
 		/// Items come in the dictionary's enumeration order, and the array is exactly Count long.
 		/// </summary>
-		public static T[] ToArray<TKey, TValue, T>(this Dictionary<TKey, TValue> dictionary, System.Func<KeyValuePair<TKey, TValue>, T> selector)
+		public static T[] ToArray<TKey, TValue, T>(this Dictionary<TKey, TValue> dictionary, Func<KeyValuePair<TKey, TValue>, T> selector)
 		{
 			T[] array = new T[dictionary.Count];
 			int index = 0;
@@ -75,14 +75,14 @@ namespace System.Collections.Generic
 		/// Matches only when the key is present and the stored value is equal under the default
 		/// comparer for TValue.
 		/// </summary>
-		public static bool Contains<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> dictionary, System.Collections.Generic.KeyValuePair<TKey, TValue> item)
+		public static bool Contains<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, KeyValuePair<TKey, TValue> item)
 		{
-			return dictionary.TryGetValue(item.Key, out var value) && System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(item.Value, value);
+			return dictionary.TryGetValue(item.Key, out var value) && EqualityComparer<TValue>.Default.Equals(item.Value, value);
 		}
 
-		public static bool Remove<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> dictionary, System.Collections.Generic.KeyValuePair<TKey, TValue> item)
+		public static bool Remove<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, KeyValuePair<TKey, TValue> item)
 		{
-			if (dictionary.TryGetValue(item.Key, out var value) && System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(item.Value, value))
+			if (dictionary.TryGetValue(item.Key, out var value) && EqualityComparer<TValue>.Default.Equals(item.Value, value))
 			{
 				dictionary.Remove(item.Key);
 				return true;
@@ -94,7 +94,7 @@ namespace System.Collections.Generic
 		/// The array must have room for Count entries from arrayIndex onward; otherwise it throws
 		/// partway, after the earlier slots have been written.
 		/// </summary>
-		public static void CopyTo<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> dictionary, System.Collections.Generic.KeyValuePair<TKey, TValue>[] array, int arrayIndex)
+		public static void CopyTo<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, KeyValuePair<TKey, TValue>[] array, int arrayIndex)
 		{
 			foreach (KeyValuePair<TKey, TValue> item in dictionary)
 			{
@@ -103,7 +103,7 @@ namespace System.Collections.Generic
 			}
 		}
 
-		public static TValue GetValueOrDefault<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
+		public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
 		{
 			if (!dictionary.TryGetValue(key, out var value))
 			{
@@ -112,7 +112,7 @@ namespace System.Collections.Generic
 			return value;
 		}
 
-		public static TValue GetValueOrDefault<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> dictionary, TKey key)
+		public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
 		{
 			dictionary.TryGetValue(key, out var value);
 			return value;
@@ -137,10 +137,10 @@ namespace System.Collections.Generic
 		/// key wins. A null source gives an empty dictionary, and a null comparer means the default
 		/// one.
 		/// </summary>
-		public static Dictionary<TKey, TElement> ToDictionaryOverwrite<TSource, TKey, TElement>(this IEnumerable<TSource> source, System.Func<TSource, TKey> keySelector, System.Func<TSource, TElement> elementSelector, System.Collections.Generic.IEqualityComparer<TKey> comparer = null)
+		public static Dictionary<TKey, TElement> ToDictionaryOverwrite<TSource, TKey, TElement>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<TSource, TElement> elementSelector, IEqualityComparer<TKey> comparer = null)
 		{
 			Dictionary<TKey, TElement> dictionary = new Dictionary<TKey, TElement>(comparer);
-			if ((object)source == null)
+			if (source == null)
 			{
 				return dictionary;
 			}
@@ -201,11 +201,11 @@ namespace System.Collections.Generic
 		/// The struct constraint lets the enumerator be passed without boxing. An empty sequence
 		/// gives false here and true for ContainsAllKeys.
 		/// </summary>
-		public static bool ContainsAnyKey<TKey, TValue, TEnumerator>(this Dictionary<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, System.Collections.Generic.IEnumerator<TKey> => new DictionaryReader<TKey, TValue>(dictionary).ContainsAnyKey<TKey, TValue, TEnumerator>(enumerator);
+		public static bool ContainsAnyKey<TKey, TValue, TEnumerator>(this Dictionary<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, IEnumerator<TKey> => new DictionaryReader<TKey, TValue>(dictionary).ContainsAnyKey<TKey, TValue, TEnumerator>(enumerator);
 
-		public static bool ContainsAllKeys<TKey, TValue, TEnumerator>(this Dictionary<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, System.Collections.Generic.IEnumerator<TKey> => new DictionaryReader<TKey, TValue>(dictionary).ContainsAllKeys<TKey, TValue, TEnumerator>(enumerator);
+		public static bool ContainsAllKeys<TKey, TValue, TEnumerator>(this Dictionary<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, IEnumerator<TKey> => new DictionaryReader<TKey, TValue>(dictionary).ContainsAllKeys<TKey, TValue, TEnumerator>(enumerator);
 
-		public static bool ContainsAnyKey<TKey, TValue, TEnumerator>(this DictionaryReader<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, System.Collections.Generic.IEnumerator<TKey>
+		public static bool ContainsAnyKey<TKey, TValue, TEnumerator>(this DictionaryReader<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, IEnumerator<TKey>
 		{
 			while (enumerator.MoveNext())
 			{
@@ -217,7 +217,7 @@ namespace System.Collections.Generic
 			return false;
 		}
 
-		public static bool ContainsAllKeys<TKey, TValue, TEnumerator>(this DictionaryReader<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, System.Collections.Generic.IEnumerator<TKey>
+		public static bool ContainsAllKeys<TKey, TValue, TEnumerator>(this DictionaryReader<TKey, TValue> dictionary, TEnumerator enumerator) where TEnumerator : struct, IEnumerator<TKey>
 		{
 			while (enumerator.MoveNext())
 			{

@@ -4,14 +4,14 @@ namespace System.Collections.Generic
     /// Walks the smaller set and probes the larger one, so the cost grows with the smaller count.
     /// Because this is a struct, GetEnumerator returns a copy.
     /// </summary>
-    public struct HashSetIntersectEnumerator<T> : IEnumerator<T>, System.Collections.IEnumerator, System.IDisposable, IEnumerable<T>, System.Collections.IEnumerable
+    public struct HashSetIntersectEnumerator<T> : IEnumerator<T>, IEnumerable<T>
     {
         private HashSetReader<T> m_largerSet;
         private HashSet<T>.Enumerator m_smallerSet;
 
         public T Current => m_smallerSet.Current;
 
-        object System.Collections.IEnumerator.Current => Current;
+        object IEnumerator.Current => Current;
 
         public HashSetIntersectEnumerator(HashSetReader<T> largerSet, HashSet<T>.Enumerator smallerSet)
         {
@@ -35,9 +35,9 @@ namespace System.Collections.Generic
         /// <summary>
         /// Reset is unsupported because the inner enumerator is consumed as it goes.
         /// </summary>
-        void System.Collections.IEnumerator.Reset() => throw new System.NotSupportedException();
+        void IEnumerator.Reset() => throw new NotSupportedException();
 
-        void System.IDisposable.Dispose()
+        void IDisposable.Dispose()
         {
         }
 
@@ -45,7 +45,7 @@ namespace System.Collections.Generic
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() => GetEnumerator();
 
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public static HashSetIntersectEnumerator<T> Create(HashSetReader<T> set, HashSetReader<T> otherSet)
         {
