@@ -370,5 +370,41 @@ namespace Rock.Tests
             Assert.False(span.TryGetIndexOf(6, out index));
             Assert.Equal(-1, index);
         }
+
+        [Fact]
+        public void ListAsSpan_ReadsAndWritesTheItems()
+        {
+            var list = new List<int> { 1, 2, 3 };
+
+            var span = list.AsSpan();
+            span[1] = 20;
+
+            Assert.Equal(3, span.Length);
+            Assert.Equal(new[] { 1, 20, 3 }, list);
+        }
+
+        [Fact]
+        public void HashSetReader_Intersect()
+        {
+            var set = new HashSetReader<int>(new HashSet<int> { 1, 2, 3, 4 });
+
+            var result = set.Intersect(new HashSet<int> { 3, 4, 5 }).ToList();
+
+            result.Sort();
+            Assert.Equal(new[] { 3, 4 }, result);
+        }
+
+        [Fact]
+        public void DictionaryReader_OrEmptyAndContainsKeys()
+        {
+            Dictionary<string, int> missing = null;
+            var dictionary = new Dictionary<string, int> { ["a"] = 1, ["b"] = 2 };
+
+            Assert.Equal(0, missing.OrEmpty().Count);
+            Assert.True(dictionary.OrEmpty().TryGetValue("b", out var value) && value == 2);
+            Assert.True(dictionary.ContainsAnyKey(new[] { "x", "a" }.GetArrayEnumerator()));
+            Assert.False(dictionary.ContainsAllKeys(new[] { "x", "a" }.GetArrayEnumerator()));
+            Assert.True(dictionary.ContainsAllKeys(new[] { "b", "a" }.GetArrayEnumerator()));
+        }
     }
 }

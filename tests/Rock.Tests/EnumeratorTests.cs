@@ -74,5 +74,15 @@ namespace Rock.Tests
             Assert.Equal(4, queue.First());
             Assert.Equal(4, queue.FirstOrDefault(-1));
         }
+
+        [Fact]
+        public void Filtered_YieldsOnlyPassingItems()
+        {
+            var result = new List<int>();
+            foreach (var item in new[] { 1, 2, 3, 4, 5 }.Filtered(x => x % 2 == 1))
+                result.Add(item);
+
+            Assert.Equal(new[] { 1, 3, 5 }, result);
+        }
     }
 }

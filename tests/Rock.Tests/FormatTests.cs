@@ -217,5 +217,31 @@ namespace Rock.Tests
             Assert.Throws<InvalidCastException>(() => handler.Unbox(7));
             Assert.Null(NumericValueHandler.GetHandler<decimal>());
         }
+
+        [Fact]
+        public void Subformat_GetWriter_WritesAStringBuilder()
+        {
+            var subformat = new SubformatStringBuilder(new StringBuilder("abc"));
+            var result = new StringBuilder("x");
+
+            Subformat.GetWriter<SubformatStringBuilder>()(in subformat, default, result);
+
+            Assert.Equal("xabc", result.ToString());
+        }
+
+        [Fact]
+        public void TextBuilder_AppendsAndGrows()
+        {
+            var builder = new TextBuilder(4);
+
+            builder.Append("ab");
+            builder.Append('c');
+            builder.Append(new[] { 'x', 'y', 'z' }, 1, 2);
+            builder.AppendStringBuilder(new StringBuilder("12345"), 1, 3);
+
+            Assert.Equal("abcyz234", builder.ToString());
+            Assert.Equal(8, builder.Length);
+            Assert.True(builder.Capacity >= 8);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -5,7 +6,7 @@ namespace Rock.Tests
 {
     public class GraphTests
     {
-        internal static int[] Outputs(OrientedGraph graph, int node)
+        private static int[] Outputs(OrientedGraph graph, int node)
             => Enumerable.Range(0, graph[node].OutputCount).Select(i => graph[node].GetOutput(i).Index).ToArray();
 
         private static int[] Inputs(OrientedGraph graph, int node)
@@ -84,6 +85,55 @@ namespace Rock.Tests
             var grouped = new int[3];
             GroupAlgorithm.CalculateElements(finalIndex, grouped, 3);
             Assert.Equal(new[] { 0, 2, 1 }, grouped);
+        }
+
+        [Fact]
+        public void Grouping_GroupsEqualItems()
+        {
+            var grouping = new Grouping<string>(4, 4);
+            foreach (var word in new[] { "b", "a", "b", "c", "a", "b" })
+                grouping.Add(word);
+
+            var groups = grouping.Groups;
+
+            Assert.Equal(3, groups.Count);
+            Assert.Equal(new[] { "b", "a", "c" }, Enumerable.Range(0, 3).Select(groups.GetKey));
+            Assert.Equal(new[] { 3, 2, 1 }, Enumerable.Range(0, 3).Select(i => groups[i].Count));
+            Assert.Equal(new[] { "a", "a" }, groups[1].ToArray());
+
+            grouping.Add("c");
+            Assert.Equal(new[] { "c", "c" }, grouping.Groups[2].ToArray());
+        }
+
+        [Fact]
+        public void OrientedGraphBuilder_Rebuild_NumbersATreeWithASharedChild()
+        {
+            var children = new Dictionary<string, string[]>
+            {
+                ["A"] = new[] { "B", "C" }, ["B"] = new[] { "D" }, ["C"] = new[] { "D" }, ["D"] = new string[0],
+            };
+            var builder = new OrientedGraphBuilder<string>();
+            var graph = new OrientedGraph();
+            var nodes = new string[0];
+
+            builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator(), true);
+            Assert.Equal(new[] { "D", "B", "C", "A" }, nodes);
+            Assert.Equal(new[] { 1, 2 }, Outputs(graph, 3));
+            Assert.Equal(new[] { 0 }, Outputs(graph, 2));
+            Assert.Equal(2, graph[0].InputCount);
+
+            builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator());
+            Assert.Equal(new[] { "A", "C", "B", "D" }, nodes);
+            Assert.Equal(new[] { 2, 1 }, Outputs(graph, 0));
+            Assert.Equal(new[] { 3 }, Outputs(graph, 1));
+            Assert.Equal(4, graph.EdgeCount);
+            Assert.True(graph.Validate());
+
+            // A null child is skipped, in the edges as in the traversal.
+            children["D"] = new string[] { null };
+            builder.Rebuild(graph, ref nodes, new[] { "A" }.GetArrayEnumerator(), n => children[n].GetArrayEnumerator());
+            Assert.Equal(new[] { "A", "C", "B", "D" }, nodes);
+            Assert.Equal(4, graph.EdgeCount);
         }
     }
 }

@@ -9,6 +9,8 @@ namespace Rock.Tests
 {
     public class HelperTests
     {
+        public delegate int IntFunc(int value);
+
         private class Counter : IDisposable
         {
             public int Count;
@@ -215,15 +217,15 @@ namespace Rock.Tests
             numbers.Sort(comparer);
             Assert.Equal(new[] { 3, 2, 1 }, numbers);
 
-            JobTests.IntFunc doubler = x => x * 2, negate = x => -x;
+            IntFunc doubler = x => x * 2, negate = x => -x;
             IntPtr doublerPointer = Marshal.GetFunctionPointerForDelegate(doubler);
             IntPtr negatePointer = Marshal.GetFunctionPointerForDelegate(negate);
             IntPtr triplePointer = (IntPtr)(delegate* unmanaged<int, int>)&Triple;
-            var tripler = NativeDelegateCache<JobTests.IntFunc>.Get(triplePointer);
+            var tripler = NativeDelegateCache<IntFunc>.Get(triplePointer);
             Assert.Equal(12, tripler(4));
-            Assert.Same(tripler, NativeDelegateCache<JobTests.IntFunc>.Get(triplePointer));
-            Assert.Equal(8, NativeDelegateCache<JobTests.IntFunc>.Get(doublerPointer)(4));
-            var cache = new NativeDelegateCache<JobTests.IntFunc>();
+            Assert.Same(tripler, NativeDelegateCache<IntFunc>.Get(triplePointer));
+            Assert.Equal(8, NativeDelegateCache<IntFunc>.Get(doublerPointer)(4));
+            var cache = new NativeDelegateCache<IntFunc>();
             var first = cache.GetDelegate(doublerPointer);
             Assert.Same(first, cache.GetDelegate(doublerPointer));
             var second = cache.GetDelegate(negatePointer);
@@ -231,6 +233,28 @@ namespace Rock.Tests
             Assert.Equal(-4, second(4));
             GC.KeepAlive(doubler);
             GC.KeepAlive(negate);
+        }
+
+        [Fact]
+        public void NativeDelegateCache_Get_ReadsTheVtableSlot()
+        {
+            IntFunc doubler = x => x * 2;
+            IntPtr vtable = Marshal.AllocHGlobal(IntPtr.Size * 2);
+            IntPtr instance = Marshal.AllocHGlobal(IntPtr.Size);
+            try
+            {
+                Marshal.WriteIntPtr(vtable, 0, IntPtr.Zero);
+                Marshal.WriteIntPtr(vtable, IntPtr.Size, Marshal.GetFunctionPointerForDelegate(doubler));
+                Marshal.WriteIntPtr(instance, vtable);
+
+                Assert.Equal(42, NativeDelegateCache<IntFunc>.Get(instance, 1)(21));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(instance);
+                Marshal.FreeHGlobal(vtable);
+                GC.KeepAlive(doubler);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -7,6 +8,15 @@ using Xunit;
 
 namespace Rock.Tests
 {
+    public class MarkedAttribute : CachedAttribute
+    {
+    }
+
+    [Marked]
+    public class MarkedType
+    {
+    }
+
     public class TagAttribute : Attribute
     {
         public string Name = "default";
@@ -236,6 +246,31 @@ namespace Rock.Tests
             Assert.True(P.ImplementsGenericInterface(typeof(IComparable<>), out var implemented) && implemented == typeof(IComparable<Person>));
             Assert.True(typeof(IList<int>).ImplementsGenericInterface(typeof(IList<>), out implemented) && implemented == typeof(IList<int>));
             Assert.False(typeof(int[]).ImplementsGenericInterface(typeof(IDictionary<,>), out implemented));
+        }
+
+        [Fact]
+        public void AttributeCache_FindsTypesWithAttribute()
+        {
+            var types = AttributeCache.GetTypesWithAttribute<MarkedAttribute>();
+
+            Assert.Equal(1, types.Count);
+            Assert.Equal(typeof(MarkedType), types[0]);
+
+            // An assembly loaded later, with a type whose base cannot be loaded, still has its marked
+            // type listed.
+            var missing = new PersistedAssemblyBuilder(new AssemblyName("Missing"), typeof(object).Assembly);
+            var missingBase = missing.DefineDynamicModule("Missing").DefineType("Base", TypeAttributes.Public);
+            var plugin = new PersistedAssemblyBuilder(new AssemblyName("Plugin"), typeof(object).Assembly);
+            var module = plugin.DefineDynamicModule("Plugin");
+            var marked = module.DefineType("Marked", TypeAttributes.Public);
+            marked.SetCustomAttribute(new CustomAttributeBuilder(typeof(MarkedAttribute).GetConstructor(Type.EmptyTypes), new object[0]));
+            marked.DefineField("Attribute", typeof(CachedAttribute), FieldAttributes.Public);
+            marked.CreateType();
+            module.DefineType("Broken", TypeAttributes.Public, missingBase.CreateType()).CreateType();
+            var stream = new MemoryStream();
+            plugin.Save(stream);
+            var assembly = Assembly.Load(stream.ToArray());
+            Assert.Equal(assembly.GetType("Marked"), AttributeCache.GetTypesWithAttribute<MarkedAttribute>()[1]);
         }
     }
 }
