@@ -52,15 +52,15 @@ namespace Rock.Text
 
 		public static bool ParseSection(StringSpan sectionFormat, ref NumberFormat numberFormat, out StringSpan prefix, out StringSpan suffix)
 		{
-			var s = new NumberFormatExt.Section
+			var section = new NumberFormatExt.Section
 			{
 				StartIndex = sectionFormat.Index,
 				Length = sectionFormat.Count
 			};
-			NumberFormatExt.Section singlePrefix, singleSuffix;
-			var result = ParseSection(sectionFormat.String, s, ref numberFormat, out singlePrefix, out singleSuffix);
-			prefix = new StringSpan(sectionFormat.String, singlePrefix.StartIndex, singlePrefix.Length);
-			suffix = new StringSpan(sectionFormat.String, singleSuffix.StartIndex, singleSuffix.Length);
+			NumberFormatExt.Section prefixSection, suffixSection;
+			var result = ParseSection(sectionFormat.String, section, ref numberFormat, out prefixSection, out suffixSection);
+			prefix = new StringSpan(sectionFormat.String, prefixSection.StartIndex, prefixSection.Length);
+			suffix = new StringSpan(sectionFormat.String, suffixSection.StartIndex, suffixSection.Length);
 			return result;
 		}
 
